@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Drawing;
 using System.Windows.Forms;
-using torneTec.Runtime.COMInterfaces;
 using System.IO;
 using System.Net.Sockets;
 using System.Collections.Generic;
@@ -93,7 +92,7 @@ namespace torneTec.FRFTPFileBrowser
                     Path.GetFileName(fileName) != fileName)
                     throw new ArgumentException("Invalid file name: " + fileName, "fileName");
                 string destinationFile = destinationDirectory + "/" + fileName ;
-                destinationFileWriter = new StreamWriter(destinationFile, false, Encoding.Default);
+                destinationFileWriter = new StreamWriter(destinationFile, false, new UTF8Encoding(false));
                 DownloadDataInChunks(responseStream, dataLength, destinationFileWriter, onProgressDelegate);
             }
             catch (SystemException)
@@ -128,8 +127,8 @@ namespace torneTec.FRFTPFileBrowser
 
             while ((readCount = responseStream.Read(buffer, 0, buffer.Length)) > 0)
             {
-                // Bytes go straight to the base stream, so the writer's text encoding never alters
-                // the file contents.
+                // Bytes go straight to the base stream, and the writer's encoding has no preamble
+                // to write on closing, so the file holds the device's bytes unchanged.
                 destinationFileWriter.BaseStream.Write(buffer, 0, readCount);
                 read += readCount;
                 // Without a known length (ContentLength of -1 or 0) no intermediate progress is
@@ -205,17 +204,17 @@ namespace torneTec.FRFTPFileBrowser
                     // Skip the next field.
                     CutSubstringFromStringWithTrim(ref line,' ', 0);                 
 
-                    // The field taken here is treated as the group-level date part and is appended
-                    // after the month and time when parsing below.
-                    string date = CutSubstringFromStringWithTrim(ref line, ' ', 0);
+                    // Skip the group field.
+                    CutSubstringFromStringWithTrim(ref line, ' ', 0);
 
                     // We use next string for file size and format it to human readable format.
                     long size =long.Parse(CutSubstringFromStringWithTrim(ref line, ' ', 0));
                     fileStruct.Size =  FormatFileSize(size) + " KB";
 
-                    // The next eight characters hold the remaining date fields; the rest of the
-                    // line, spaces included, becomes the name.
-                    fileStruct.CreateTime = DateTime.Parse(CutSubstringFromStringWithTrim(ref line, ' ', 8) + " " + date);
+                    // The next fields hold the date, "Mon DD HH:MM" (this year) or "Mon DD  YYYY"; the
+                    // rest of the line, spaces included, becomes the name.
+                    fileStruct.CreateTime = DateTime.ParseExact(CutSubstringFromStringWithTrim(ref line, ' ', 8),
+                        new string[] { "MMM d HH:mm", "MMM d yyyy" }, CultureInfo.InvariantCulture, DateTimeStyles.AllowInnerWhite);
                     fileStruct.Name = line;
 
                     // The entries . and .. are removed.

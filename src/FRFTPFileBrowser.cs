@@ -61,8 +61,9 @@ namespace torneTec.FRFTPFileBrowser
 	    // never created.
 	    if (!FTPFileOperation.IsUSBStoragePlugged(ftpServerAddress))
 	    {
-		// Wraps the raw owner handle so the message box can be parented to a native window.
-		OwnerWindow window = new OwnerWindow(hwndOwner);
+		// Wraps the raw owner handle so the message box can be parented to a native window; a
+		// zero handle means no owner.
+		IWin32Window window = (hwndOwner != IntPtr.Zero) ? new OwnerWindow(hwndOwner) : null;
 		MessageBox.Show(window, "USB storage cannot be accessed. Please check if USB storage is" +
 		    Environment.NewLine + "plugged and if power supply of '" + deviceName + "' is turned on.",
 		    "USB Access Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -108,8 +109,8 @@ namespace torneTec.FRFTPFileBrowser
 	    // Add column header and columns
 	    //
 	    listView.Columns[0].Width = 410;
-	    // The arrow suffix is appended after a space; the column-click handler strips it by
-	    // splitting on the first space, so header texts must stay single words.
+	    // The arrow suffix is appended after a space; the column-click handler trims it off the
+	    // end, so header texts keep all their words.
 	    listView.Columns[0].Text = listView.Columns[0].Text + " ▲";
 	    lvwColumnSorter.Order = SortOrder.Ascending;
 
@@ -565,15 +566,15 @@ namespace torneTec.FRFTPFileBrowser
 	    {
 		if (lvwColumnSorter.Order == SortOrder.Ascending)
 		{
-		    // Splitting on space and keeping the first part removes any previous arrow, so
-		    // repeated clicks never stack arrows.
-		    columnHeader.Text = columnHeader.Text.Split(new Char[] { ' ' })[0];
+		    // Trimming the arrow and space off the end removes any previous arrow, so repeated
+		    // clicks never stack arrows.
+		    columnHeader.Text = columnHeader.Text.TrimEnd(new Char[] { ' ', '▲', '▼' });
 		    columnHeader.Text = columnHeader.Text + " ▼";
 		    lvwColumnSorter.Order = SortOrder.Descending;
 		}
 		else
 		{
-		    columnHeader.Text = columnHeader.Text.Split(new Char[] { ' ' })[0];
+		    columnHeader.Text = columnHeader.Text.TrimEnd(new Char[] { ' ', '▲', '▼' });
 		    columnHeader.Text = columnHeader.Text + " ▲";
 		    lvwColumnSorter.Order = SortOrder.Ascending;
 		}
@@ -583,15 +584,15 @@ namespace torneTec.FRFTPFileBrowser
 		//
 		// Remove heading arrow
 		//
-		listView.Columns[0].Text = listView.Columns[0].Text.Split(new Char[] { ' ' })[0];
-		listView.Columns[1].Text = listView.Columns[1].Text.Split(new Char[] { ' ' })[0];
-		listView.Columns[2].Text = listView.Columns[2].Text.Split(new Char[] { ' ' })[0];
-		listView.Columns[3].Text = listView.Columns[3].Text.Split(new Char[] { ' ' })[0];
+		listView.Columns[0].Text = listView.Columns[0].Text.TrimEnd(new Char[] { ' ', '▲', '▼' });
+		listView.Columns[1].Text = listView.Columns[1].Text.TrimEnd(new Char[] { ' ', '▲', '▼' });
+		listView.Columns[2].Text = listView.Columns[2].Text.TrimEnd(new Char[] { ' ', '▲', '▼' });
+		listView.Columns[3].Text = listView.Columns[3].Text.TrimEnd(new Char[] { ' ', '▲', '▼' });
 
 		//
 		// Set heading corresponding to ascending sorting order
 		//
-		columnHeader.Text = columnHeader.Text.Split(new Char[] { ' ' })[0];
+		columnHeader.Text = columnHeader.Text.TrimEnd(new Char[] { ' ', '▲', '▼' });
 		columnHeader.Text = columnHeader.Text + " ▲";
 
 		lvwColumnSorter.SortColumn = e.Column;
