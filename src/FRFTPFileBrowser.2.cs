@@ -250,10 +250,10 @@ namespace torneTec.FRFTPFileBrowser
             }
             else
             {
-                // Any size of 1024 or more rounds up by a whole kilobyte: 1024 bytes shows "2",
-                // 2048 shows "3". The invariant NumberFormatInfo gives "1,234.00", and the ".00"
+                // Any size of 1024 or more rounds up to whole kilobytes: 1024 bytes shows "1",
+                // 1025 shows "2". The invariant NumberFormatInfo gives "1,234.00", and the ".00"
                 // is then removed.
-                lKB = (size / 1024) + 1;
+                lKB = (size + 1023) / 1024;
                 strSize = lKB.ToString("n", nfi);
                 strSize = strSize.Replace(".00", string.Empty);
             }
@@ -296,8 +296,10 @@ namespace torneTec.FRFTPFileBrowser
             catch (WebException ftpEx)
             {
                 // A WebException without an FTP response, such as a connection failure, leaves
-                // this null and the StatusCode access throws a NullReferenceException.
+                // this null: the device is not reachable, so the storage counts as not plugged.
                 ftpResponse = (FtpWebResponse)ftpEx.Response;
+                if (ftpResponse == null)
+                    return false;
                 if (ftpResponse.StatusCode == FtpStatusCode.ActionNotTakenFileUnavailable)
                     return false;
                 if (ftpResponse.StatusCode == FtpStatusCode.Undefined)

@@ -456,6 +456,11 @@ namespace torneTec.FRFTPFileBrowser
 			Environment.NewLine + "Maybe the file is not longer available or you do not have permission.",
 			"File Access Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
 		    //
+		    // Reset and hide progress bar, as the reload below keeps it otherwise
+		    //
+		    tstProgressBar.Visible = false;
+		    tstStatusLabelDummy1.Text = "12";
+		    //
 		    // Refresh File List View and disable buttons
 		    //
 		    DoFTPFileOperation(FileOperation.ListFiles);
