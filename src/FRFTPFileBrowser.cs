@@ -769,9 +769,9 @@ namespace torneTec.FRFTPFileBrowser
 	    this.tstStatusLabelDummy3 = new ToolStripStatusLabel();
 	    this.listView = new ListView();
 	    this.colHeaderName = new ColumnHeader();
+	    this.colHeaderSize = new ColumnHeader();
 	    this.colHeaderType = new ColumnHeader();
 	    this.colHeaderDateModified = new ColumnHeader();
-	    this.colHeaderSize = new ColumnHeader();
 	    this.btnUpload = new Button();
 	    this.btnDelete = new Button();
 	    this.btnRefresh = new Button();
@@ -934,9 +934,9 @@ namespace torneTec.FRFTPFileBrowser
 	    this.listView.Columns.AddRange(
 		new System.Windows.Forms.ColumnHeader[] { 
 		    this.colHeaderName,
+		    this.colHeaderSize,
 		    this.colHeaderType,
-		    this.colHeaderDateModified,
-		    this.colHeaderSize});
+		    this.colHeaderDateModified});
 	    this.listView.ContextMenuStrip = this.contextMenuStrip;
 	    this.listView.Font = new System.Drawing.Font("Arial", 8.25F, System.Drawing.FontStyle.Bold);
 	    this.listView.HideSelection = false;
@@ -955,21 +955,21 @@ namespace torneTec.FRFTPFileBrowser
 	    this.colHeaderName.Width = 200;
 
 	    // 
+	    // colHeaderSize
+	    // 
+	    this.colHeaderSize.Text = "Size";
+
+	    // 
 	    // colHeaderType
 	    // 
-	    this.colHeaderType.Text = "Size";
+	    this.colHeaderType.Text = "Type";
+	    this.colHeaderType.Width = 100;
 
 	    // 
 	    // colHeaderDateModified
 	    // 
-	    this.colHeaderDateModified.Text = "Type";
-	    this.colHeaderDateModified.Width = 100;
-
-	    // 
-	    // colHeaderSize
-	    // 
-	    this.colHeaderSize.Text = "Date Modified";
-	    this.colHeaderSize.Width = 120;
+	    this.colHeaderDateModified.Text = "Date Modified";
+	    this.colHeaderDateModified.Width = 120;
 
 	    // 
 	    // btnUpload
@@ -1061,9 +1061,9 @@ namespace torneTec.FRFTPFileBrowser
 	private System.Windows.Forms.ToolStripStatusLabel tstStatusLabel;
 	private System.Windows.Forms.ListView listView;
 	private System.Windows.Forms.ColumnHeader colHeaderName;
+	private System.Windows.Forms.ColumnHeader colHeaderSize;
 	private System.Windows.Forms.ColumnHeader colHeaderType;
 	private System.Windows.Forms.ColumnHeader colHeaderDateModified;
-	private System.Windows.Forms.ColumnHeader colHeaderSize;
 	private System.Windows.Forms.ToolStripMenuItem tstMenuItemRefresh;
 	private System.Windows.Forms.Button btnUpload;
 	private System.Windows.Forms.Button btnDelete;
