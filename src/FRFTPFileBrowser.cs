@@ -13,12 +13,12 @@ namespace torneTec.FRFTPFileBrowser
     public class FRFTPFileBrowser : Form
     {
 	// special case for scaling problem
-	private const int GWLSTYLE = -16;
+	private const int GWL_STYLE = -16;
 	/// <summary>
 	/// WS_DISABLED window style bit; toggled directly on the native handle instead of through
 	/// Form.Enabled.
 	/// </summary>
-	private const int WSDISABLED = 0x8000000;
+	private const int WS_DISABLED = 0x8000000;
 
 	[DllImport("user32.dll")]
 	public static extern int GetWindowLong(IntPtr hWnd, int nIndex);
@@ -150,10 +150,10 @@ namespace torneTec.FRFTPFileBrowser
 	/// </summary>
 	private void SetNativeEnabled(bool enabled)
 	{
-	    int nStyle = GetWindowLong(this.Handle, GWLSTYLE);
+	    int nStyle = GetWindowLong(this.Handle, GWL_STYLE);
 
-	    SetWindowLong(this.Handle, GWLSTYLE,
-		(nStyle & ~WSDISABLED) | (enabled ? 0 : WSDISABLED));
+	    SetWindowLong(this.Handle, GWL_STYLE,
+		(nStyle & ~WS_DISABLED) | (enabled ? 0 : WS_DISABLED));
 	}
 
 	/// <summary>

@@ -120,10 +120,10 @@ namespace torneTec.FRFTPFileBrowser
             long read = 0;
             int readCount = 0;
  
-            // The divisor is one hundredth of the length, at least 1, so read/dividor gives a
+            // The divisor is one hundredth of the length, at least 1, so read/divisor gives a
             // percentage; for 50000 bytes it is 500, and 25000 bytes read reports 50. Files under
             // 100 bytes use 1 and are capped at 100 by Math.Min.
-            int dividor = Math.Max(dataLength / 100, 1);
+            int divisor = Math.Max(dataLength / 100, 1);
 
             while ((readCount = responseStream.Read(buffer, 0, buffer.Length)) > 0)
             {
@@ -134,7 +134,7 @@ namespace torneTec.FRFTPFileBrowser
                 // Without a known length (ContentLength of -1 or 0) no intermediate progress is
                 // reported.
                 if (dataLength > 0)
-                    onProgressDelegate.Invoke((ushort)Math.Min(read / dividor, 100));
+                    onProgressDelegate.Invoke((ushort)Math.Min(read / divisor, 100));
             }
 
             // With an unknown length of -1 or 0 any completed read passes this test, so the caller
