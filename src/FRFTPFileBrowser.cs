@@ -6,7 +6,6 @@ using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.Threading;
 using torneTec.DSParAccessLib2;
-using torneTec;
 
 namespace torneTec.FRFTPFileBrowser
 {
@@ -352,10 +351,9 @@ namespace torneTec.FRFTPFileBrowser
 				    //
 				    // Start operation
 				    //
-				    OnProgressDelegate onProgress = new OnProgressDelegate(OnProgress);
 				    // Runs synchronously on the UI thread; progress comes back through OnProgress,
 				    // which pumps messages itself.
-				    FTPFileOperation.Download(url + "/" + fileName, fileName, folderName, onProgress);
+				    FTPFileOperation.Download(url + "/" + fileName, fileName, folderName, OnProgress);
 				}
 			    }
 
@@ -638,9 +636,7 @@ namespace torneTec.FRFTPFileBrowser
 	/// <param name="e"></param>
 	private void OnListViewSelectedIndexChanged(object sender, EventArgs e)
 	{
-	    int itemCount = listView.SelectedItems.Count;
-
-	    if (itemCount != 0)
+	    if (listView.SelectedItems.Count != 0)
 	    {
 		//
 		// Enable buttons only when files or folder are shown on ListView

@@ -1,9 +1,6 @@
 using System;
 using System.Text;
-using System.Drawing;
-using System.Windows.Forms;
 using System.IO;
-using System.Net.Sockets;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Net;
@@ -37,19 +34,16 @@ namespace torneTec.FRFTPFileBrowser
             FtpWebResponse ftpResponse = null;
             StreamReader streamReader = null;
             Stream response = null;
-            FileStruct[] fileStructArray = null;
             try
             {
-                bool bStoragePlugged = IsUSBStoragePlugged(ftpServerAddress);
-                if (bStoragePlugged)
+                if (IsUSBStoragePlugged(ftpServerAddress))
                 {
                     FtpWebRequest ftpRequest = CreateFtpWebRequest(url, WebRequestMethods.Ftp.ListDirectoryDetails);
                     ftpResponse = (FtpWebResponse)ftpRequest.GetResponse();
                     response = ftpResponse.GetResponseStream();
                     streamReader = new StreamReader(response);
                     string data = streamReader.ReadToEnd();
-                    fileStructArray = ParseFileList(data);
-                    return fileStructArray;
+                    return ParseFileList(data);
                 }
                 else
                     throw new System.Net.WebException("Unable to open torneTec USB-device.\r\nPlease plug torneTec USB-device on your PC and try again.\r\nYou can also explore the files using the FTP:\\\\" + ftpServerAddress + " in Windows explorer");
@@ -140,7 +134,7 @@ namespace torneTec.FRFTPFileBrowser
             // With an unknown length of -1 or 0 any completed read passes this test, so the caller
             // still receives a final 100.
             if (read >= dataLength)
-                onProgressDelegate.Invoke((ushort)100);
+                onProgressDelegate.Invoke(100);
         }
 
         //! DELETE a file from the FTP server.
